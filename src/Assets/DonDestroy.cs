@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DonDestroy : MonoBehaviour
+{
+    void Start()
+    {
+        DontDestroyOnLoad(this.gameObject);
+    }
+}
