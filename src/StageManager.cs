@@ -4,7 +4,6 @@ using System.Collections;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using GooglePlayGames;
 
 public class StageManager : MonoBehaviour {
   public static StageManager Instance;

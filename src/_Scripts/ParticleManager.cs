@@ -3,7 +3,6 @@ using EZ_Pooling;
 using UnityEngine.SceneManagement;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
 
 public class ParticleManager : MonoBehaviour {
 

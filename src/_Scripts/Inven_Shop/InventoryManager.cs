@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
-using LitJson;
-using GoogleMobileAds.Api;
 
 using DG.Tweening;
 

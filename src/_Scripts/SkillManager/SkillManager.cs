@@ -11,7 +11,6 @@ using System;
 using UnityEngine.UI;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
 using Random = UnityEngine.Random;
 
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using UnityEngine.Events;
 
 public class LoadingPanel:MonoBehaviour {

@@ -3,9 +3,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
 
-using LitJson;
 
 
 using DG.Tweening;
