@@ -64,18 +64,20 @@ static class Build
 
     // Gives each still-empty public reference of the component a child named after the field, as a
     // scene file would hold it; arrays, values and [HideInInspector] fields are left to the builder.
-    public static T Fill<T>(T component) where T : Component
+    // The children go under the parent given (else the component's own), for the fields with that prefix.
+    public static T Fill<T>(T component, Transform parent = null, string prefix = "") where T : Component
     {
+        parent = parent ?? component.transform;
         for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
         {
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (f.IsDefined(typeof(HideInInspector), false)) continue;
+                if (f.IsDefined(typeof(HideInInspector), false) || !f.Name.StartsWith(prefix)) continue;
                 if (f.GetValue(component) as UnityEngine.Object != null) continue;
                 if (f.FieldType == typeof(Sprite)) f.SetValue(component, new Sprite(f.Name));
                 else if (f.FieldType == typeof(AudioClip)) f.SetValue(component, new AudioClip(f.Name));
-                else if (f.FieldType == typeof(GameObject)) f.SetValue(component, Obj(f.Name, component.transform));
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(component, Add(f.Name, component.transform, f.FieldType));
+                else if (f.FieldType == typeof(GameObject)) f.SetValue(component, Obj(f.Name, parent));
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(component, Add(f.Name, parent, f.FieldType));
             }
         }
         return component;

@@ -9,6 +9,7 @@ static class Program
     {
         SceneManager.RegisterScene("Loading", LoadingScene.Make);
         SceneManager.RegisterScene("Title", TitleScene.Make);
+        SceneManager.RegisterScene("Game", GameScene.Make);
         SceneManager.LoadFirstScene("Loading");
         Device.Run(Console.In);
     }

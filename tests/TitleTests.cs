@@ -88,10 +88,11 @@ public class TitleTests
     }
 
     [Fact]
-    public void Quit_EscapeStopsTimeYesResumesNoQuits()
+    public void Quit_EscapeStopsTimeYesResumesNoQuitsAndTheNextRunLoadsWhatWasSaved()
     {
         var game = new GameProcess();
-        string output = game.Run("wait 2\nkey Escape\nwait 1\nscreen\nclick YES\nwait 3\nscreen\nkey Escape\nclick NO\nwait 1\n");
+        string output = game.Run("wait 2\nkey Escape\nwait 1\nscreen\nclick YES\nwait 3\nscreen\n"
+            + "click StartButton\nwait 4\nclick TestMoneyButton\nkey Escape\nclick NO\nwait 1\n");
 
         Assert.Contains("> key Escape\nQuit To:War?\nAre you Handsome?\n", output);
         Assert.Contains("[button] MNPopup/YES", GameProcess.Screen(output, 0));
@@ -99,7 +100,9 @@ public class TitleTests
         Assert.DoesNotContain("MNPopup", GameProcess.Screen(output, 1));
         Assert.Contains("[label] 20.0 ms (50 fps)", GameProcess.Screen(output, 1));
         Assert.EndsWith("> click NO\nApplication quit\n", output);
-        Assert.Equal("100", game.Pref("GOLD"));
+
+        output = game.Run("wait 2\nclick StartButton\nwait 4\nscreen\n");
+        Assert.Contains("Title_GoldText: 1,000,100", GameProcess.Screen(output));
     }
 
     [Fact]

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: cameras, renderers, sprites, animators and audio. Nothing is drawn or
 // played; each keeps the values it is given.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Sprite : Object
@@ -20,21 +22,23 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        static readonly List<Camera> cameras = new List<Camera>();
+
         public bool orthographic = true;
         public float orthographicSize = 5;
+
+        public Camera()
+        {
+            cameras.Add(this);
+        }
 
         // the enabled camera tagged MainCamera
         public static Camera main
         {
             get
             {
-                foreach (GameObject go in Engine.Objects())
-                {
-                    if (!go.activeInHierarchy || go.tag != "MainCamera") continue;
-                    Camera c = go.GetComponent<Camera>();
-                    if (c != null && c.enabled) return c;
-                }
-                return null;
+                cameras.RemoveAll(c => c.destroyed);
+                return cameras.Find(c => c.enabled && c.tag == "MainCamera" && c.gameObject.activeInHierarchy);
             }
         }
 
