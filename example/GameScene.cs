@@ -371,10 +371,10 @@ static partial class GameScene
         ui.successBoxCollider = Build.Add<BoxCollider2D>("SuccessGround", success);
         ui.failedBoxCollider = Build.Add<BoxCollider2D>("FailedGround", failed);
 
-        var buttons = new[]
+        Build.Button(ui.Result_SuccessADSButton = Build.Rect("SuccessADSButton", sb, 0, -300), ui.ShowRewardVideo);
+        Build.Button(ui.Result_FailedADSButton = Build.Rect("FailedADSButton", fb, 0, -300), ui.ShowRewardVideo);
+        ui.result_Buttons = new[]
         {
-            Build.Button(ui.Result_SuccessADSButton = Build.Rect("SuccessADSButton", sb, 0, -300), ui.ShowRewardVideo),
-            Build.Button(ui.Result_FailedADSButton = Build.Rect("FailedADSButton", fb, 0, -300), ui.ShowRewardVideo),
             Build.Button(Build.Rect("NextStageButton", sb, 0, -700), stage.PlayNextLevel),
             Build.Button(Build.Rect("SuccessHomeButton", sb, -300, -700), ui.ResetScene),
             Build.Button(Build.Rect("RetryButton", fb, 0, -700), ui.ResetScene),
@@ -384,7 +384,6 @@ static partial class GameScene
         };
         ui.Result_SuccessADSButton.gameObject.AddComponent<Image>();
         ui.Result_FailedADSButton.gameObject.AddComponent<Image>();
-        ui.result_Buttons = buttons;
         ui.Result_PercentBadge = Build.Rect("PercentBadge", result, 200, 800);
         ui.Result_345Images = Build.Sprites("Result345", 3);
         ui.coinImages = Build.Sprites("coin", 2);

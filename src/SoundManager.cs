@@ -76,7 +76,7 @@ public class SoundManager : MonoBehaviour {
   }
 
   public void OnTowerDeSpawned () {
-    PlaySFX (Tower_SpawnedClip);
+    PlaySFX (Tower_DeSpawnedClip);
   }
 
   public void OnFreeze () {

@@ -18,7 +18,7 @@ public class BossMissile : MonoBehaviour
         myTransform.Translate(myTransform.up * speed * Time.deltaTime, Space.World);
 
         Vector3 pos = myTransform.position;
-        if (pos.y < -1 || pos.x < -1 || pos.x > StageManager.Instance.GridXMax)
+        if (pos.y < -1 || pos.y > Enums.DefaultSpawnYPosition || pos.x < -1 || pos.x > StageManager.Instance.GridXMax)
         {
             SetDespawn();
         }

@@ -53,7 +53,7 @@ public class BossShooter : MonoBehaviour
         float y = Mathf.Max(myBoss.myTransform.position.y, Enums.BossSpawnMinYPosition);
 
         int level = myBoss.myLevel * 10;
-        int hp = (level / 10 + 1) * 50;
+        int hp = level * 2;
 
         StageManager.Instance.SpawnBossMiniMobs(new Vector2(x, y), hp, level);
     }
