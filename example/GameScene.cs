@@ -96,6 +96,7 @@ static partial class GameScene
         Build.Button(Build.Rect("StartButton", lobby, 0, -850), stage.StartGame);
         Build.Button(Build.Rect("ShopButton", lobby, 400, 850), () => ui.SetInappPanel(true));
         Build.Button(Build.Rect("TestMoneyButton", lobby, -400, 850), ui.TEST_GETMONEY);
+        Build.Button(Build.Rect("TitleButton", lobby, -400, 700), ui.ChangeSceneToTitle);
         ui.Title_YouGotNoTurret = Label("YouGotNoTurret", lobby, "YOU GOT NO TURRET!").rectTransform;
 
         string[] tabs = { "TurretTab", "SpecialTab", "CastleTab" };

@@ -18,12 +18,7 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return VectorTween(target, () => target.localScale, v => target.localScale = v, endValue, duration, false);
-        }
-
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
-        {
-            return DOScale(target, new Vector3(endValue, endValue, endValue), duration);
+            return VectorTween(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
@@ -75,12 +70,12 @@ namespace DG.Tweening
 
         public static Tweener DOShakePosition(this Transform target, float duration, float strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
         {
-            return Shake(target, false, duration, strength, vibrato, randomness, snapping, fadeOut);
+            return Shake(target, false, duration, strength, vibrato, randomness);
         }
 
         public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
         {
-            return Shake(target, true, duration, strength, vibrato, randomness, false, fadeOut);
+            return Shake(target, true, duration, strength, vibrato, randomness);
         }
 
         // Swings the scale towards start + punch and back, vibrato half-swings fading out; ends where it began.
@@ -108,7 +103,7 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
-            return VectorTween(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, snapping);
+            return VectorTween(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration);
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
@@ -116,7 +111,7 @@ namespace DG.Tweening
             return FloatTween(target, () => target.anchoredPosition.x, x =>
             {
                 Vector2 p = target.anchoredPosition;
-                p.x = snapping ? (float)Math.Round(x) : x;
+                p.x = x;
                 target.anchoredPosition = p;
             }, endValue, duration);
         }
@@ -126,14 +121,14 @@ namespace DG.Tweening
             return FloatTween(target, () => target.anchoredPosition.y, y =>
             {
                 Vector2 p = target.anchoredPosition;
-                p.y = snapping ? (float)Math.Round(y) : y;
+                p.y = y;
                 target.anchoredPosition = p;
             }, endValue, duration);
         }
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
         {
-            return VectorTween(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, duration, false);
+            return VectorTween(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, duration);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
@@ -186,7 +181,7 @@ namespace DG.Tweening
                 e => setter(start + (endValue - start) * e)));
         }
 
-        static Tweener VectorTween(UnityEngine.Object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration, bool snapping)
+        static Tweener VectorTween(UnityEngine.Object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
             Vector3 start = Vector3.zero;
             return TweenManager.Add(new Tweener(target, duration,
@@ -195,11 +190,7 @@ namespace DG.Tweening
                     start = getter();
                     return (endValue - start).magnitude;
                 },
-                e =>
-                {
-                    Vector3 v = start + (endValue - start) * e;
-                    setter(snapping ? Round(v) : v);
-                }));
+                e => setter(start + (endValue - start) * e)));
         }
 
         static Tweener ColorTween(UnityEngine.Object target, DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
@@ -219,8 +210,9 @@ namespace DG.Tweening
                     start.a + (endValue.a - start.a) * e))));
         }
 
-        // Moves the local position or scale through random points around the start (x and y), back to the start at the end.
-        static Tweener Shake(Transform target, bool scale, float duration, float strength, int vibrato, float randomness, bool snapping, bool fadeOut)
+        // Moves the local position or scale through random points around the start (x and y), fading out, back to the
+        // start at the end.
+        static Tweener Shake(Transform target, bool scale, float duration, float strength, int vibrato, float randomness)
         {
             Vector3 start = Vector3.zero;
             Vector3[] points = null;
@@ -228,7 +220,7 @@ namespace DG.Tweening
                 () =>
                 {
                     start = scale ? target.localScale : target.localPosition;
-                    points = ShakePoints(duration, strength, vibrato, randomness, fadeOut);
+                    points = ShakePoints(duration, strength, vibrato, randomness);
                     return 0f;
                 },
                 e =>
@@ -237,10 +229,6 @@ namespace DG.Tweening
                     int i = Math.Min((int)s, points.Length - 1);
                     Vector3 from = i == 0 ? Vector3.zero : points[i - 1];
                     Vector3 v = start + from + (points[i] - from) * Math.Min(s - i, 1f);
-                    if (snapping)
-                    {
-                        v = Round(v);
-                    }
                     if (scale)
                     {
                         target.localScale = v;
@@ -254,25 +242,20 @@ namespace DG.Tweening
             return tween;
         }
 
-        static Vector3[] ShakePoints(float duration, float strength, int vibrato, float randomness, bool fadeOut)
+        static Vector3[] ShakePoints(float duration, float strength, int vibrato, float randomness)
         {
             Vector3[] points = new Vector3[Math.Max(2, (int)(vibrato * duration))];
             float angle = (float)random.NextDouble() * 360f;
             for (int i = 0; i < points.Length - 1; i++)
             {
                 // each point lies roughly opposite the previous one
-                float size = fadeOut ? strength * (1f - (float)i / (points.Length - 1)) : strength;
+                float size = strength * (1f - (float)i / (points.Length - 1));
                 float rad = angle * Mathf.Deg2Rad;
                 points[i] = new Vector3(Mathf.Cos(rad) * size, Mathf.Sin(rad) * size, 0f);
                 angle += 180f + ((float)random.NextDouble() * 2f - 1f) * randomness;
             }
             points[points.Length - 1] = Vector3.zero;
             return points;
-        }
-
-        static Vector3 Round(Vector3 v)
-        {
-            return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
         }
     }
 }

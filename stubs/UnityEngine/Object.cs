@@ -65,8 +65,6 @@ namespace UnityEngine
         [NonSerialized] internal bool dontDestroyOnLoad;
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -147,10 +145,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour && !c.destroyed) Engine.Send((MonoBehaviour)c, methodName);
-            }
+            SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
         }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -160,8 +155,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour && !c.destroyed) Engine.Send((MonoBehaviour)c, methodName, value);
             }
         }
-
-        public bool CompareTag(string value) { return tag == value; }
 
         // An active object by name, or by path ("Parent/Child": the path's end must match).
         public static GameObject Find(string name)
@@ -196,11 +189,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public bool CompareTag(string value) { return owner.CompareTag(value); }
     }
 
     public class Behaviour : Component
@@ -218,7 +208,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledFlag && owner.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -236,11 +225,9 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
 
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -278,18 +265,6 @@ namespace UnityEngine
             set { localRotationValue = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationValue.eulerAngles; }
-            set { localRotationValue = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); }
@@ -297,12 +272,6 @@ namespace UnityEngine
 
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value); }
-        }
 
         public Transform root
         {
@@ -314,11 +283,7 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
-
         public Transform GetChild(int index) { return children[index]; }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
 
@@ -395,15 +360,11 @@ namespace UnityEngine
             position = position + (relativeTo == Space.World ? translation : rotation * translation);
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             if (relativeTo == Space.Self) localRotationValue = localRotationValue * Quaternion.Euler(eulers);
             else rotation = Quaternion.Euler(eulers) * rotation;
         }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
     }
 
     // A UI transform: anchoredPosition is the position in the parent's plane, sizeDelta the size.

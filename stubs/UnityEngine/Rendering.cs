@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         static readonly List<Camera> cameras = new List<Camera>();
 
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public Camera()
@@ -109,7 +108,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public bool mute;
-        public AudioClip clip;
 
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
