@@ -133,22 +133,12 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.color.a, a =>
-            {
-                Color c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration);
+            return AlphaTween(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.color.a, a =>
-            {
-                Color c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration);
+            return AlphaTween(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
@@ -179,6 +169,16 @@ namespace DG.Tweening
                     return Math.Abs(endValue - start);
                 },
                 e => setter(start + (endValue - start) * e)));
+        }
+
+        static Tweener AlphaTween(UnityEngine.Object target, DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
+        {
+            return FloatTween(target, () => getter().a, a =>
+            {
+                Color c = getter();
+                c.a = a;
+                setter(c);
+            }, endValue, duration);
         }
 
         static Tweener VectorTween(UnityEngine.Object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)

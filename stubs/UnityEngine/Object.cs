@@ -38,7 +38,7 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
+        public static void Destroy(Object obj) { Engine.DestroyLater((GameObject)obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
