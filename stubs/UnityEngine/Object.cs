@@ -46,11 +46,6 @@ namespace UnityEngine
             go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Engine.Clone(original, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Engine.Clone(original, position, rotation);
@@ -78,7 +73,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return active; } }
 
