@@ -7,11 +7,11 @@ using UnityEngine.UI;
 
 public class MNPopup
 {
-    public string title;
-    public string message;
-    public List<string> actionTitles = new List<string>();
-    public List<Action> actions = new List<Action>();
-    public Action dismissListener;
+    private string title;
+    private string message;
+    private List<string> actionTitles = new List<string>();
+    private List<Action> actions = new List<Action>();
+    private Action dismissListener;
 
     public MNPopup(string title, string message)
     {
