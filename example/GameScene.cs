@@ -40,9 +40,9 @@ static partial class GameScene
         ui.mainCamera = main;
         ui.mainCanvas = canvas;
         ui.panels = new[] { Panel("Lobby", canvas, true), Panel("InGame", canvas, true), Panel("Result", canvas, true) };
-        Lobby(ui, inventory, stage, ui.panels[0].transform);
         Shop(ui, inventory, canvas);
         InfoPanel(ui, canvas);
+        Lobby(ui, inventory, stage, ui.panels[0].transform);
         InGame(ui, stage, skills, ui.panels[1].transform);
         Result(ui, stage, ui.panels[2].transform);
         ui.loadingPanel = TitleScene.LoadingPanel(canvas);
@@ -87,16 +87,16 @@ static partial class GameScene
 
     static void Lobby(UIManager ui, InventoryManager inventory, StageManager stage, Transform lobby)
     {
-        ui.Title_SelectStagePanel = Build.Rect("SelectStage", lobby, 0, 700);
+        ui.Title_SelectStagePanel = Build.Rect("SelectStage", lobby, 0, 780);
         ui.Title_TopStageText = Build.Add<Text>("StageText", ui.Title_SelectStagePanel);
         ui.Title_LeftArrow = Build.Rect("LeftArrow", ui.Title_SelectStagePanel, -300, 0);
         ui.Title_RightArrow = Build.Rect("RightArrow", ui.Title_SelectStagePanel, 300, 0);
         Build.Button(ui.Title_LeftArrow, () => stage.AddStageLevel(false));
         Build.Button(ui.Title_RightArrow, () => stage.AddStageLevel(true));
-        Build.Button(Build.Rect("StartButton", lobby, 0, -850), stage.StartGame);
+        Build.Button(Build.Rect("StartButton", lobby, 0, -650), stage.StartGame);
         Build.Button(Build.Rect("ShopButton", lobby, 400, 850), () => ui.SetInappPanel(true));
         Build.Button(Build.Rect("TestMoneyButton", lobby, -400, 850), ui.TEST_GETMONEY);
-        Build.Button(Build.Rect("TitleButton", lobby, -400, 700), ui.ChangeSceneToTitle);
+        Build.Button(Build.Rect("TitleButton", lobby, -200, 850), ui.ChangeSceneToTitle);
         ui.Title_YouGotNoTurret = Label("YouGotNoTurret", lobby, "YOU GOT NO TURRET!").rectTransform;
 
         string[] tabs = { "TurretTab", "SpecialTab", "CastleTab" };
@@ -118,8 +118,8 @@ static partial class GameScene
         RectTransform equip = Build.Rect("EquipPreview", lobby, 0, 0);
         RectTransform castle = Build.Rect("CastlePreview", lobby, 0, 0);
         ui.Title_ToggleEquipOrCastlePanels = new[] { equip, castle };
-        ui.Title_CastleImage = Build.Rect("CastleImage", castle, 0, -600);
-        ui.Title_FireImage = Build.Rect("FireImage", castle, 0, -400);
+        ui.Title_CastleImage = Build.Rect("CastleImage", castle, 0, 600);
+        ui.Title_FireImage = Build.Rect("FireImage", castle, 0, 700);
         Label("CastleName", castle, "CASTLE");
         inventory.deckList = new DeckSlot[Enums.PLAYER_SLOT_MAX];
         for (int i = 0; i < inventory.deckList.Length; i++)
@@ -129,18 +129,20 @@ static partial class GameScene
             go.GetComponent<BoxCollider2D>().size = new Vector2(110, 110);
             var slot = go.GetComponent<DeckSlot>();
             slot.myRectPos = (RectTransform)go.transform;
-            slot.myRectPos.anchoredPosition = new Vector2(-420 + 120 * i, -700);
+            slot.myRectPos.anchoredPosition = new Vector2(-420 + 120 * i, 650);
             slot.myIndex = i;
             slot.isTurretEquip = true;
             inventory.deckList[i] = Build.Fill(slot);
         }
 
+        // the lists of the tabs: four items a row, the first row at the top of the list
         inventory.itemList = new InventoryTurretItem[20];
+        int[] listed = new int[2];
         for (int t = 0; t < inventory.itemList.Length; t++)
         {
             var type = (MIXED_TOWER_TYPE)t;
-            bool special = t >= 11 && t != 14;
-            InventoryTurretItem item = Item(type.ToString(), ui.Title_AllMaskingGridChilds[special ? 1 : 0], InventoryItemType.TURRET);
+            int tab = t >= 11 && t != 14 ? 1 : 0;
+            InventoryTurretItem item = Item(type.ToString(), ui.Title_AllMaskingGridChilds[tab], InventoryItemType.TURRET, listed[tab]++);
             item.mixedTowerType = type;
             item.myTowerType = TowerTypes[t];
             item.myMissileType = BulletTypes[t];
@@ -149,18 +151,20 @@ static partial class GameScene
             inventory.itemList[t] = item;
         }
         Transform castleTab = ui.Title_AllMaskingGridChilds[2];
-        inventory.hpItem = Item("HP", castleTab, InventoryItemType.HP);
-        inventory.MANA_RECOVERY_Item = Item("MANA_RECOVERY", castleTab, InventoryItemType.MANA_RECOVERY);
-        inventory.MANA_START_Item = Item("MANA_START", castleTab, InventoryItemType.MANA_START);
-        inventory.MANA_MAX_Item = Item("MANA_MAX", castleTab, InventoryItemType.MANA_MAX);
+        inventory.hpItem = Item("HP", castleTab, InventoryItemType.HP, 0);
+        inventory.MANA_RECOVERY_Item = Item("MANA_RECOVERY", castleTab, InventoryItemType.MANA_RECOVERY, 1);
+        inventory.MANA_START_Item = Item("MANA_START", castleTab, InventoryItemType.MANA_START, 2);
+        inventory.MANA_MAX_Item = Item("MANA_MAX", castleTab, InventoryItemType.MANA_MAX, 3);
 
         Build.Fill(ui, lobby, "Title_");
+        ui.Title_ToggleBackgroundImage.transform.SetAsFirstSibling();
     }
 
     // An upgrade item of the lobby: turrets can also be dragged onto the deck.
-    static InventoryTurretItem Item(string name, Transform parent, InventoryItemType type)
+    static InventoryTurretItem Item(string name, Transform parent, InventoryItemType type, int index)
     {
         GameObject go = Build.Obj(name, parent, typeof(InventoryTurretItem));
+        ((RectTransform)go.transform).anchoredPosition = new Vector2(-405 + 270 * (index % 4), 100 - 230 * (index / 4));
         if (type == InventoryItemType.TURRET) go.AddComponent<EquipDragHandler>();
         var item = Build.Fill(go.GetComponent<InventoryTurretItem>());
         item.myItemType = type;
@@ -170,8 +174,9 @@ static partial class GameScene
         item.InvideAddCost = 50;
         item.SetOffTexts = new[] { item.DamageText, item.SkillDamageText };
         item.SetOffImages = new Image[0];
+        ((RectTransform)item.directUpgradeButton.transform).anchoredPosition = new Vector2(0, -80);
         Build.Button(item.directUpgradeButton, item.DirectUpgrade);
-        if (type == InventoryItemType.TURRET) Build.Button(Build.Rect("InfoButton", go.transform, 0, 0), () => item.SetUpgradePanel(true));
+        if (type == InventoryItemType.TURRET) Build.Button(Build.Rect("InfoButton", go.transform, 0, 40), () => item.SetUpgradePanel(true));
         return item;
     }
 
@@ -180,6 +185,7 @@ static partial class GameScene
         UIPanels shop = Panel("Shop", canvas, false);
         ui.Title_InappPanel = shop;
         ui.Title_InappBG = Build.Add<Image>("ShopBG", shop.transform);
+        ui.Title_InappBG.rectTransform.sizeDelta = new Vector2(1080, 1920);
         ui.Title_InappBox = Build.Add<Image>("ShopBox", shop.transform);
         ui.Title_InappBlockPanel = Build.Add<Image>("BlockPanel", shop.transform);
         ui.Title_Inapp_BackButton = Build.Rect("BackButton", shop.transform, -250, -850);
@@ -195,6 +201,7 @@ static partial class GameScene
         {
             inventory.InappBoxes[i] = Panel(boxes[i], box, true);
             GameObject go = Build.Obj(boxes[i] + "Button", box, typeof(Image), typeof(InappButton));
+            ((RectTransform)go.transform).anchoredPosition = new Vector2(-300 + 300 * i, 700);
             var button = go.GetComponent<InappButton>();
             button.index = i;
             button.myImage = go.GetComponent<Image>();
@@ -225,6 +232,7 @@ static partial class GameScene
         {
             int index = goods[i];
             GameObject go = Build.Obj(columns[i], inventory.InappBoxes[1].transform, typeof(Image), typeof(InappColumn));
+            ((RectTransform)go.transform).anchoredPosition = new Vector2(0, 300 - 300 * i);
             var column = go.GetComponent<InappColumn>();
             column.Index = i;
             column.myImage = go.GetComponent<Image>();
@@ -250,6 +258,7 @@ static partial class GameScene
         go.SetActive(false);
         ui.Title_UpgradePanel = go.GetComponent<UIPanels>();
         ui.Title_InfoBG = Build.Add<Image>("InfoBG", go.transform);
+        ui.Title_InfoBG.rectTransform.sizeDelta = new Vector2(1080, 1920);
         ui.Title_InfoBox = Build.Rect("InfoBox", go.transform, 0, 0);
         var info = go.GetComponent<TitleInformationPanel>();
         info.UpgradeButtonReal = info.upgradeButton = Build.Button(Build.Rect("BuyButton", ui.Title_InfoBox, 0, -500), info.PurchaseIt);
@@ -264,6 +273,7 @@ static partial class GameScene
         ui.Ingame_PauseButton = Build.Button(Build.Rect("PauseButton", inGame, 450, 850), () => ui.SetPause(true));
         ui.InGame_PausePanel = Panel("PausePanel", inGame, false);
         Transform pause = ui.InGame_PausePanel.transform;
+        pause.gameObject.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(1080, 1920);
         Build.Button(Build.Rect("ResumeButton", pause, 0, 200), () => ui.SetPause(false));
         Build.Button(Build.Rect("HomeButton", pause, 0, 0), stage.SetPauseToHome);
         Build.Button(Build.Rect("CreditButton", pause, 0, -200), () => ui.SetCreditPanel(true));
@@ -273,6 +283,9 @@ static partial class GameScene
         Build.Button(ui.sfxButton, ui.SetSFX);
         Build.Button(ui.bgmButton, ui.SetBGM);
         Build.Button(ui.ParticleButton, ui.SetParticle);
+        ui.sfxButton.rectTransform.anchoredPosition = new Vector2(-250, -450);
+        ui.bgmButton.rectTransform.anchoredPosition = new Vector2(0, -450);
+        ui.ParticleButton.rectTransform.anchoredPosition = new Vector2(250, -450);
         ui.sfxOnOff = Build.Sprites("sfx", 2);
         ui.bgmOnOff = Build.Sprites("bgm", 2);
         ui.particleOnOff = Build.Sprites("particle", 2);
@@ -293,6 +306,7 @@ static partial class GameScene
         {
             Action call = calls[i];
             skills.SkillList[i] = Build.Add<Image>(names[i], ui.Ingame_Skilltap);
+            skills.SkillList[i].rectTransform.anchoredPosition = new Vector2(-165 + 110 * i, 0);
             skills.buttons[i] = Build.Button(skills.SkillList[i], () => call());
             skills.SkillEffectImages[i] = Build.Obj(names[i] + "Effect", inGame, typeof(Image), typeof(Animator)).GetComponent<Image>();
         }
@@ -300,16 +314,19 @@ static partial class GameScene
         skills.NoMoneyColor = Color.gray;
         skills.blackholeSpawnPositions = new[] { new Vector2(2, 3), new Vector2(6, 3) };
         skills.blockObject = Build.Rect("SkillBlock", ui.Ingame_Skilltap, 0, 0);
+        skills.blockObject.gameObject.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(440, 110);
         skills.CountText = Build.Add<Text>("SkillCountText", skills.blockObject);
         skills.BlingBlingDiaImage = Build.Rect("BlingBlingDiaImage", ui.Ingame_Skilltap, 0, 100);
 
-        // the deck of the stage: eight cards dragged onto the grid
+        // the deck of the stage: eight cards dragged onto the grid, in a box of their own (a card that can be
+        // used comes to the front of the box)
+        Transform deckBox = Build.Rect("DeckBox", inGame, 0, 0);
         stage.deckList = new Player_Deck[Enums.PLAYER_SLOT_MAX];
         stage.TutorialStartPositions = new Vector2[Enums.PLAYER_SLOT_MAX];
         stage.TutorialEndPositions = new Vector2[Enums.PLAYER_SLOT_MAX];
         for (int i = 0; i < stage.deckList.Length; i++)
         {
-            var deck = Build.Add<Player_Deck>("Deck" + i, inGame);
+            var deck = Build.Add<Player_Deck>("Deck" + i, deckBox);
             ((RectTransform)deck.transform).anchoredPosition = new Vector2(-420 + 120 * i, -800);
             deck.MyIndex = i;
             deck.myDeckType = InventoryItemType.TURRET;
@@ -342,6 +359,10 @@ static partial class GameScene
         Build.Fill(ui, inGame, "RemainEnemyText");
         Build.Fill(ui, inGame, "HpDurationText");
         ui.EnergyMinusAmountImage.rectTransform.sizeDelta = new Vector2(800, 40);
+
+        // drawn over the stage's UI: the pause panel, and the credits opened from it
+        pause.SetAsLastSibling();
+        ui.Ingame_CreditPanel.transform.SetAsLastSibling();
     }
 
     static void Result(UIManager ui, StageManager stage, Transform result)

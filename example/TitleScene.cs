@@ -25,12 +25,16 @@ static class TitleScene
         Build.Button(title.FacebookButton, title.OpenFB);
         Build.Button(title.YoutubeButton, title.OpenYoutube);
         Build.Button(title.MoreGamesButton, title.OpenReview);
+        title.NoADSButton.anchoredPosition = new Vector2(-300, 0);
+        title.RestoreButton.anchoredPosition = new Vector2(300, 0);
+        title.loadingPanel.transform.SetAsLastSibling();
     }
 
     // A loading panel: its image, panel, "Text" child, warning image and the mobs it shows.
     public static LoadingPanel LoadingPanel(Transform parent)
     {
         GameObject go = Build.Obj("LoadingPanel", parent, typeof(Image), typeof(UIPanels), typeof(LoadingPanel));
+        ((RectTransform)go.transform).sizeDelta = new Vector2(1080, 1920);
         go.SetActive(false);
         Build.Add<Text>("Text", go.transform);
         var panel = Build.Fill(go.GetComponent<LoadingPanel>());

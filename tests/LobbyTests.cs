@@ -3,7 +3,7 @@ using Xunit;
 // Issue 3: the lobby of the game scene.
 public class LobbyTests
 {
-    const string ToLobby = "wait 2\nclick StartButton\nwait 4\n";
+    const string ToLobby = "wait 3\nclick StartButton\nwait 4\n";
 
     [Fact]
     public void Start_OpensTheLobbyAtStageOne()
@@ -95,14 +95,14 @@ public class LobbyTests
     public void Equip_DraggingPutsATurretOnASlotAndItIsBackAfterARestart()
     {
         var game = new GameProcess();
-        string output = game.Run(ToLobby + "drag LINE_NORMAL 480 260\nclick Slot3\ndrag LINE_NORMAL 240 260\n");
+        string output = game.Run(ToLobby + "drag LINE_NORMAL 480 1610\nclick Slot3\ndrag LINE_NORMAL 240 1610\n");
 
         Assert.Contains("UN EQUIPED", output);
         Assert.Equal("1", game.Pref("isEquiped4"));
         Assert.Equal("1", game.Pref("LINE_NORMAL"));
 
         output = game.Run(ToLobby + "click Lobby/StartButton\nwait 3\nscreen\n");
-        Assert.Contains("[text] Canvas/InGame/Deck1/myManaText: 10", GameProcess.Screen(output));
+        Assert.Contains("[text] Canvas/InGame/DeckBox/Deck1/myManaText: 10", GameProcess.Screen(output));
     }
 
     [Fact]
@@ -124,7 +124,7 @@ public class LobbyTests
         var game = new GameProcess();
         game.Save("UpgradeItemsList23=1\n");
         string output = game.Run(ToLobby + "click ShopButton\nwait 1\nscreen\nclick TowersButton\nwait 1\nscreen\n"
-            + "click DamageBuffColumn\nclick RestoreButton\nwait 1\nscreen\nclick ShopButton\nwait 1\nclick BackButton\nclick TestMoneyButton\nwait 1\nscreen\n");
+            + "click DamageBuffColumn\nclick RestoreButton\nwait 1\nscreen\nclick ShopButton\nwait 1\nclick BackButton\nwait 1\nclick TestMoneyButton\nwait 1\nscreen\n");
 
         Assert.Contains("[text] Canvas/Shop/ShopBox/Packages/LevelText4: LV.1 -> LV.6", GameProcess.Screen(output, 0));
         Assert.Contains("[button] Canvas/Shop/ShopBox/Packages/NormalPackageButton", GameProcess.Screen(output, 0));

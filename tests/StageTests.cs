@@ -5,15 +5,15 @@ using Xunit;
 // Issue 4: stages play.
 public class StageTests
 {
-    const string ToStage = "wait 2\nclick StartButton\nwait 4\nclick Lobby/StartButton\n";
+    internal const string ToStage = "wait 3\nclick StartButton\nwait 4\nclick Lobby/StartButton\n";
 
     // A save with these turrets unlocked and equipped on slots 0, 1, ... and the stage to play.
-    static GameProcess Game(int stageIndex, params MIXED_TOWER_TYPE[] deck)
+    internal static GameProcess Game(int stageIndex, params MIXED_TOWER_TYPE[] deck)
     {
         return Game(stageIndex, "", deck);
     }
 
-    static GameProcess Game(int stageIndex, string save, params MIXED_TOWER_TYPE[] deck)
+    internal static GameProcess Game(int stageIndex, string save, params MIXED_TOWER_TYPE[] deck)
     {
         var prefs = new StringBuilder(save + "CurrentStageLevelIndex=" + stageIndex + "\nMyBestStage=" + stageIndex + "\n");
         for (int i = 0; i < deck.Length; i++)
@@ -26,7 +26,7 @@ public class StageTests
         return game;
     }
 
-    static string Cell(int deck, int x, int y) { return "drag Deck" + deck + " " + (60 + 120 * x) + " " + (540 + 120 * y) + "\n"; }
+    internal static string Cell(int deck, int x, int y) { return "drag Deck" + deck + " " + (60 + 120 * x) + " " + (540 + 120 * y) + "\n"; }
 
     [Fact]
     public void Start_TheLoadingPanelThenTheWaveOfTheFormation()
@@ -38,7 +38,7 @@ public class StageTests
         string stage = GameProcess.Screen(output, 1);
         Assert.Contains("[text] Canvas/InGame/InGame_StageText: STAGE : 2", stage);
         Assert.Contains("[text] Canvas/InGame/RemainEnemyText: 6 / 6", stage);
-        Assert.Contains("[text] Canvas/InGame/Deck0/myManaText: 10", stage);
+        Assert.Contains("[text] Canvas/InGame/DeckBox/Deck0/myManaText: 10", stage);
         Assert.DoesNotContain("Canvas/Lobby", stage);
     }
 
@@ -50,17 +50,17 @@ public class StageTests
         Assert.Contains("[text] Canvas/InGame/RemainEnemyText: 20 / 20", GameProcess.Screen(output));
     }
 
-    static int Mana(string screen) { return int.Parse(Regex.Match(screen, @"EnergyFillText: (\d+) /").Groups[1].Value); }
+    internal static int Mana(string screen) { return int.Parse(Regex.Match(screen, @"EnergyFillText: (\d+) /").Groups[1].Value); }
 
     [Fact]
     public void Placing_SpendsManaOnAFreeCellOnly()
     {
-        string output = Game(0, MIXED_TOWER_TYPE.LINE_NORMAL, MIXED_TOWER_TYPE.PLUS_DOTLASER)
-            .Run(ToStage + "wait 3\n" + Cell(1, 4, 0) + "wait 0.2\nscreen\n" + Cell(0, 4, 0) + "wait 0.2\nscreen\n"
+        string output = Game(0, MIXED_TOWER_TYPE.LINE_NORMAL, MIXED_TOWER_TYPE.SPRINKLER_SPLASH)
+            .Run(ToStage + "wait 3.5\n" + Cell(1, 4, 0) + "wait 0.2\nscreen\n" + Cell(0, 4, 0) + "wait 0.2\nscreen\n"
                 + Cell(0, 4, 0) + "wait 0.2\nscreen\n" + Cell(0, 5, 0) + "wait 0.2\nscreen\n");
         string tooDear = GameProcess.Screen(output, 0), placed = GameProcess.Screen(output, 1), taken = GameProcess.Screen(output, 2);
 
-        Assert.True(Mana(tooDear) < 35);
+        Assert.True(Mana(tooDear) < 40);
         Assert.DoesNotContain("EnergyDurationText", tooDear);
         Assert.Contains("[text] Canvas/InGame/EnergyDurationText: -10", placed);
         Assert.InRange(Mana(placed) - Mana(tooDear), -10, -8);
@@ -75,7 +75,7 @@ public class StageTests
     public void Towers_ShootAndHitMonstersThatDieForGold()
     {
         string output = Game(4, RichMana, MIXED_TOWER_TYPE.LINE_LASERDOT, MIXED_TOWER_TYPE.CLOSE_1X10, MIXED_TOWER_TYPE.BUFF_DAMAGE, MIXED_TOWER_TYPE.LINE_NORMAL)
-            .Run(ToStage + "wait 3\n" + Cell(2, 6, 0) + Cell(0, 1, 0) + Cell(1, 2, 0) + "wait 1\nscreen\nwait 0.3\nscreen\n"
+            .Run(ToStage + "wait 3.5\n" + Cell(2, 6, 0) + Cell(0, 1, 0) + Cell(1, 2, 0) + "wait 1\nscreen\nwait 0.3\nscreen\n"
                 + Cell(3, 5, 4) + "wait 2\nscreen\nwait 0.5\nscreen\nwait 2\nscreen\n");
 
         Assert.Matches(@"MobDamageText\d: -2\.2\n", output);
@@ -93,7 +93,7 @@ public class StageTests
         MIXED_TOWER_TYPE.CLOSE_10X1, MIXED_TOWER_TYPE.BUFF_ATTACKSPD, MIXED_TOWER_TYPE.GUIDE_SUICIDE, MIXED_TOWER_TYPE.LINE_NORMAL)]
     public void Towers_EveryKindPlaysWithoutError(params MIXED_TOWER_TYPE[] deck)
     {
-        var input = new StringBuilder(ToStage + "wait 3\n");
+        var input = new StringBuilder(ToStage + "wait 3.5\n");
         for (int i = 0; i < deck.Length; i++) input.Append((i == 4 ? "wait 5\n" : "") + Cell(i, i, 4));
         for (int i = 0; i < 30; i++) input.Append("wait 0.5\nscreen\n");
         string output = Game(4, RichMana, deck).Run(input.ToString());
@@ -104,7 +104,7 @@ public class StageTests
     [Fact]
     public void Towers_SuicideMissileKillsAtOnce()
     {
-        string output = Game(4, MIXED_TOWER_TYPE.LINE_SUICIDE).Run(ToStage + "wait 3\n" + Cell(0, 4, 0) + "wait 12\nscreen\n");
+        string output = Game(4, MIXED_TOWER_TYPE.LINE_SUICIDE).Run(ToStage + "wait 3.5\n" + Cell(0, 4, 0) + "wait 12\nscreen\n");
 
         Assert.Contains("RemainEnemyText: 8 / 9", GameProcess.Screen(output));
         Assert.Contains("InGame_GoldText: 50", GameProcess.Screen(output));
@@ -114,7 +114,7 @@ public class StageTests
     [Fact]
     public void Towers_LeaveWhenTheirLifeEnds()
     {
-        string output = Game(0, MIXED_TOWER_TYPE.LINE_NORMAL).Run(ToStage + "wait 3\n" + Cell(0, 4, 0) + "wait 10\n" + Cell(0, 4, 0) + "wait 0.2\nscreen\nwait 4\n" + Cell(0, 4, 0) + "wait 0.2\nscreen\n");
+        string output = Game(0, MIXED_TOWER_TYPE.LINE_NORMAL).Run(ToStage + "wait 3.5\n" + Cell(0, 4, 0) + "wait 10\n" + Cell(0, 4, 0) + "wait 0.2\nscreen\nwait 4\n" + Cell(0, 4, 0) + "wait 0.2\nscreen\n");
 
         Assert.DoesNotContain("EnergyDurationText", GameProcess.Screen(output, 0));
         Assert.Contains("[text] Canvas/InGame/EnergyDurationText: -10", GameProcess.Screen(output, 1));

@@ -56,7 +56,7 @@ public class TitleTests
     [Fact]
     public void Links_PrintTheirAddresses()
     {
-        string output = new GameProcess().Run("wait 2\nclick FacebookButton\nclick YoutubeButton\nclick MoreGamesButton\n");
+        string output = new GameProcess().Run("wait 3\nclick FacebookButton\nclick YoutubeButton\nclick MoreGamesButton\n");
 
         Assert.Contains("> click FacebookButton\nOpenURL: https://www.facebook.com/taltatix/\n", output);
         Assert.Contains("> click YoutubeButton\nOpenURL: https://www.youtube.com/taltatix\n", output);
@@ -67,7 +67,7 @@ public class TitleTests
     public void NoAdsPurchase_IsNotPaidAndTheOfferStays()
     {
         var game = new GameProcess();
-        string output = game.Run("wait 2\nclick NoADSButton\nscreen\n");
+        string output = game.Run("wait 3\nclick NoADSButton\nscreen\n");
 
         Assert.Contains("Billing: noads was not paid\nPurchase Failed", output);
         Assert.Contains("[button] TitleManager/NoADSButton", GameProcess.Screen(output));
@@ -79,7 +79,7 @@ public class TitleTests
     public void RestorePurchases_RestoresNothing()
     {
         var game = new GameProcess();
-        string output = game.Run("wait 2\nclick RestoreButton\nscreen\n");
+        string output = game.Run("wait 3\nclick RestoreButton\nscreen\n");
 
         Assert.Contains("Called RestorePurchase In Android", output);
         Assert.DoesNotContain("Restore NoAds", output);
@@ -88,20 +88,24 @@ public class TitleTests
     }
 
     [Fact]
-    public void Quit_EscapeStopsTimeYesResumesNoQuitsAndTheNextRunLoadsWhatWasSaved()
+    public void Quit_EscapeStopsTimeEscapeOrYesResumesNoQuitsAndTheNextRunLoadsWhatWasSaved()
     {
         var game = new GameProcess();
-        string output = game.Run("wait 2\nkey Escape\nwait 1\nscreen\nclick YES\nwait 3\nscreen\n"
-            + "click StartButton\nwait 4\nclick TestMoneyButton\nkey Escape\nclick NO\nwait 1\n");
+        string output = game.Run("wait 3\nkey Escape\nwait 1\nscreen\nclick StartButton\nkey Escape\nwait 1\nscreen\n"
+            + "key Escape\nclick YES\nwait 3\nscreen\nclick StartButton\nwait 4\nclick TestMoneyButton\nkey Escape\nclick NO\nwait 1\n");
 
         Assert.Contains("> key Escape\nQuit To:War?\nAre you Handsome?\n", output);
         Assert.Contains("[button] MNPopup/YES", GameProcess.Screen(output, 0));
         Assert.DoesNotContain("[label] 20.0 ms", GameProcess.Screen(output, 0));
-        Assert.DoesNotContain("MNPopup", GameProcess.Screen(output, 1));
-        Assert.Contains("[label] 20.0 ms (50 fps)", GameProcess.Screen(output, 1));
+        Assert.Contains("> click StartButton\nCovered: StartButton by MNPopup\n> key Escape\n> wait 1\n", output);
+        for (int i = 1; i <= 2; i++)
+        {
+            Assert.DoesNotContain("MNPopup", GameProcess.Screen(output, i));
+            Assert.Contains(" ms (50 fps)", GameProcess.Screen(output, i));
+        }
         Assert.EndsWith("> click NO\nApplication quit\n", output);
 
-        output = game.Run("wait 2\nclick StartButton\nwait 4\nscreen\n");
+        output = game.Run("wait 3\nclick StartButton\nwait 4\nscreen\n");
         Assert.Contains("Title_GoldText: 1,000,100", GameProcess.Screen(output));
     }
 

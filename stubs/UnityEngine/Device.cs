@@ -1,8 +1,10 @@
 // Stand-in for the device: typed commands, one a line, drive the player loop (not a Unity API).
 //   wait SECONDS    runs frames for that much unscaled time, 50 frames a second
-//   click PATH      the active object's enabled Button, and its IPointerDownHandler components
+//   click PATH      the active object's enabled Button, and its IPointerDownHandler components; a frame runs
 //   drag PATH X Y   holds the mouse at screen pixel (X, Y): OnBeginDrag, OnDrag, OnEndDrag, a frame apart
-//   key NAME        that key is down for one frame
+//                   Both touch PATH at its centre, as the event system does: off the screen, or under an
+//                   active, enabled Image drawn after it, or outside a native popup that is up, nothing happens.
+//   key NAME        that key is down for one frame; Escape closes a native popup that is up, and nothing else
 //   screen          lists the active buttons, the active texts that are not empty, and the GUI labels
 using System;
 using System.Globalization;
@@ -44,7 +46,9 @@ namespace UnityEngine
                     Drag(words[1], float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
                     break;
                 case "key":
-                    Input.keysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+                    if (key == KeyCode.Escape && MNPopup.shown != null) MNPopup.shown.Dismiss();
+                    else Input.keysDown.Add(key);
                     Engine.Frame();
                     break;
                 case "screen":
@@ -66,6 +70,64 @@ namespace UnityEngine
             return go;
         }
 
+        // A UI root is a canvas over the whole screen: one unit of its own is one pixel, (0, 0) the screen's centre.
+        static Vector2 OnCanvas(Transform t)
+        {
+            Vector3 p = t.root.InverseTransformPoint(t.position);
+            return new Vector2(p.x, p.y);
+        }
+
+        static bool Holds(RectTransform t, Vector2 point)
+        {
+            Vector2 centre = OnCanvas(t);
+            Vector3 scale = t.lossyScale, rootScale = t.root.lossyScale;
+            return Math.Abs(point.x - centre.x) <= Math.Abs(t.sizeDelta.x * scale.x / rootScale.x) / 2
+                && Math.Abs(point.y - centre.y) <= Math.Abs(t.sizeDelta.y * scale.y / rootScale.y) / 2;
+        }
+
+        // The last active, enabled Image drawn after the target, not inside it, that holds the point.
+        static string Cover(Transform t, string path, Transform target, Vector2 point, ref bool after)
+        {
+            if (t == target)
+            {
+                after = true;
+                return null;
+            }
+            if (!t.gameObject.activeInHierarchy) return null;
+            string cover = null;
+            Image image = t.GetComponent<Image>();
+            if (after && image != null && image.enabled && image.rectTransform != null && Holds(image.rectTransform, point)) cover = path;
+            foreach (Transform child in t.children) cover = Cover(child, path + "/" + child.name, target, point, ref after) ?? cover;
+            return cover;
+        }
+
+        // The object at PATH if a touch at its centre reaches it, as the event system's raycast would.
+        static GameObject Touch(string path)
+        {
+            GameObject go = Target(path);
+            if (go == null) return null;
+            if (MNPopup.shown != null)
+            {
+                if (go.transform.root == MNPopup.shown.Root) return go;
+                Console.WriteLine("Covered: " + path + " by MNPopup");
+                return null;
+            }
+            var rect = go.transform as RectTransform;
+            if (rect == null) return go;
+            Vector2 centre = OnCanvas(rect);
+            if (Math.Abs(centre.x) > Screen.width / 2f || Math.Abs(centre.y) > Screen.height / 2f)
+            {
+                Console.WriteLine("Off screen: " + path);
+                return null;
+            }
+            bool after = false;
+            string cover = null;
+            foreach (GameObject root in Engine.Roots()) cover = Cover(root.transform, root.name, rect, centre, ref after) ?? cover;
+            if (cover == null) return go;
+            Console.WriteLine("Covered: " + path + " by " + cover);
+            return null;
+        }
+
         static void Handle<T>(GameObject go, Action<T> handler)
         {
             foreach (T h in go.GetComponents<T>())
@@ -85,16 +147,19 @@ namespace UnityEngine
 
         static void Click(string path)
         {
-            GameObject go = Target(path);
-            if (go == null) return;
-            var data = new PointerEventData(null) { position = Input.mousePosition };
-            Handle<Button>(go, b => b.onClick.Invoke());
-            Handle<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            GameObject go = Touch(path);
+            if (go != null)
+            {
+                var data = new PointerEventData(null) { position = Input.mousePosition };
+                Handle<Button>(go, b => b.onClick.Invoke());
+                Handle<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            }
+            Engine.Frame();
         }
 
         static void Drag(string path, float x, float y)
         {
-            GameObject go = Target(path);
+            GameObject go = Touch(path);
             if (go == null) return;
             Input.mousePosition = new Vector3(x, y, 0);
             Input.mouseHeld = true;

@@ -75,7 +75,14 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
+        float fill = 1;
+
+        // kept within 0 to 1, as Unity does
+        public float fillAmount
+        {
+            get { return fill; }
+            set { fill = Mathf.Clamp01(value); }
+        }
 
         public void SetNativeSize() { }
     }
