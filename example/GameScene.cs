@@ -352,6 +352,8 @@ static partial class GameScene
         ui.CursorObject = Build.Rect("Cursor", inGame, 0, 0);
         ui.cursorTurretBody = Build.Add<Image>("CursorTurretBody", ui.CursorObject);
         ui.cursorTurretHead = Build.Add<Image>("CursorTurretHead", ui.CursorObject);
+        ui.Ingame_BOSS_HPProgressObjects = Build.Rect("Ingame_BOSS_HPProgressObjects", inGame, 0, 750);
+        Build.Fill(ui, ui.Ingame_BOSS_HPProgressObjects, "Ingame_BOSS_");
         Build.Fill(ui, inGame, "Ingame_");
         Build.Fill(ui, inGame, "InGame_");
         Build.Fill(ui, inGame, "Energy");

@@ -72,7 +72,7 @@ static partial class GameScene
         var bossEnemy = boss.GetComponent<Enemy>();
         bossEnemy.myEnemyType = EnemyType.BOSS;
         bossEnemy.BossName = "SLIME KING";
-        boss.GetComponent<CircleCollider2D>().radius = 0.8f;
+        boss.GetComponent<CircleCollider2D>().radius = 2.5f;
         boss.Find("Body").gameObject.AddComponent<Animator>();
         Build.Add<BossShooter>("BossShooter", boss);
         stage.enemyBOSSObject = new[] { boss };

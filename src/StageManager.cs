@@ -134,6 +134,7 @@ public class StageManager : MonoBehaviour {
   public void PlayNextLevel () {
     GameManager.OnSceneReset();
     GameManager.OnStartGame();
+    UIManager.Instance.panels[0].DoDeactive();
   }
 
   void OnDisable () {

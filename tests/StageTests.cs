@@ -69,7 +69,7 @@ public class StageTests
     }
 
     // Start mana at its most, and fast mana recovery.
-    const string RichMana = "UpgradeItemsList1=30\nUpgradeItemsList2=70\n";
+    internal const string RichMana = "UpgradeItemsList1=30\nUpgradeItemsList2=70\n";
 
     [Fact]
     public void Towers_ShootAndHitMonstersThatDieForGold()

@@ -34,7 +34,7 @@ public class TowerSpawnManager : MonoBehaviour
     IEnumerator DespawnAllTurrets()
     {
         currentSpawnedTower.Sort(SortByXPos);
-        foreach (PlayerTower tower in currentSpawnedTower)
+        foreach (PlayerTower tower in currentSpawnedTower.ToArray())
         {
             tower.SetDelayDespawn();
             yield return new WaitForSeconds(0.05f);

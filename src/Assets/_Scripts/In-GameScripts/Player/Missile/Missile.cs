@@ -290,6 +290,7 @@ public class Missile : MonoBehaviour
 
         Ray2D ray = new Ray2D(myTransform.position, myTransform.up);
         LayerMask mask = 1 << LayerMask.NameToLayer("Enemy");
+        mask |= 1 << LayerMask.NameToLayer("BossMissile");
 
         RaycastHit2D[] hit = Physics2D.RaycastAll(ray.origin, ray.direction, 15, mask);
         if (hit.Length != 0)
