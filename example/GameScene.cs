@@ -158,6 +158,12 @@ static partial class GameScene
 
         Build.Fill(ui, lobby, "Title_");
         ui.Title_ToggleBackgroundImage.transform.SetAsFirstSibling();
+
+        // kept hidden until it is used: rate us, with the store and a close button
+        RectTransform rateUs = ui.Title_RateUsPanel;
+        Build.Button(Build.Rect("StoreButton", rateUs, -200, -100), ui.OpenStore);
+        Build.Button(Build.Rect("CloseButton", rateUs, 200, -100), () => rateUs.gameObject.SetActive(false));
+        rateUs.gameObject.SetActive(false);
     }
 
     // An upgrade item of the lobby: turrets can also be dragged onto the deck.
@@ -355,6 +361,7 @@ static partial class GameScene
         ui.Ingame_BOSS_HPProgressObjects = Build.Rect("Ingame_BOSS_HPProgressObjects", inGame, 0, 750);
         Build.Fill(ui, ui.Ingame_BOSS_HPProgressObjects, "Ingame_BOSS_");
         Build.Fill(ui, inGame, "Ingame_");
+        ui.Ingame_TutoObject.gameObject.SetActive(false);
         Build.Fill(ui, inGame, "InGame_");
         Build.Fill(ui, inGame, "Energy");
         Build.Fill(ui, inGame, "HP");
@@ -401,7 +408,7 @@ static partial class GameScene
         {
             Build.Button(Build.Rect("NextStageButton", sb, 0, -700), stage.PlayNextLevel),
             Build.Button(Build.Rect("SuccessHomeButton", sb, -300, -700), ui.ResetScene),
-            Build.Button(Build.Rect("RetryButton", fb, 0, -700), ui.ResetScene),
+            Build.Button(Build.Rect("FailedHomeButton", fb, -300, -700), ui.ResetScene),
             Build.Button(ui.Result_MoreStrongButton = Build.Rect("MoreStrongButton", fb, 300, -700), ui.DoMoreStrong),
             Build.Button(ui.Result_AchiveButton = Build.Rect("AchievementButton", result, -532, -880), ui.ShowAchivement),
             Build.Button(ui.Result_LeaderBoardButton = Build.Rect("LeaderBoardButton", result, -340, -880), ui.ShowLeaderBoard),

@@ -5,7 +5,7 @@ using Xunit;
 // Issue 8: the boss stage and what ends a stage.
 public class BossStageTests
 {
-    static string TopRow(params int[] columns)
+    internal static string TopRow(params int[] columns)
     {
         var input = new StringBuilder();
         foreach (int x in columns) input.Append(StageTests.Cell(0, x, 4));
@@ -58,8 +58,8 @@ public class BossStageTests
     [Fact]
     public void StageEndingWithTwentyTowers_TakesEveryTowerAwayAndTheirCellsArePaidForAgain()
     {
-        string output = StageTests.Game(0, "UpgradeItemsList2=171\nUpgradeItemsList3=101\n", MIXED_TOWER_TYPE.LINE_NORMAL)
-            .Run(StageTests.ToStage + "wait 3.5\n" + Twenty() + "click PauseButton\nclick HomeButton\nwait 5\nclick RetryButton\nwait 2\nclick Lobby/StartButton\nwait 3.5\n" + Twenty());
+        string output = StageTests.Game(0, StageTests.MostMana, MIXED_TOWER_TYPE.LINE_NORMAL)
+            .Run(StageTests.ToStage + "wait 3.5\n" + Twenty() + "click PauseButton\nclick HomeButton\nwait 5\nclick FailedHomeButton\nwait 2\nclick Lobby/StartButton\nwait 3.5\n" + Twenty());
 
         for (int i = 0; i < 2; i++) Assert.InRange(StageTests.Mana(GameProcess.Screen(output, i)), 0, 9);
     }

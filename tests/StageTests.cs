@@ -71,6 +71,9 @@ public class StageTests
     // Start mana at its most, and fast mana recovery.
     internal const string RichMana = "UpgradeItemsList1=30\nUpgradeItemsList2=70\n";
 
+    // Start mana and max mana of 200.
+    internal const string MostMana = "UpgradeItemsList2=171\nUpgradeItemsList3=101\n";
+
     [Fact]
     public void Towers_ShootAndHitMonstersThatDieForGold()
     {
@@ -94,11 +97,18 @@ public class StageTests
     public void Towers_EveryKindPlaysWithoutError(params MIXED_TOWER_TYPE[] deck)
     {
         var input = new StringBuilder(ToStage + "wait 3.5\n");
-        for (int i = 0; i < deck.Length; i++) input.Append((i == 4 ? "wait 5\n" : "") + Cell(i, i, 4));
-        for (int i = 0; i < 30; i++) input.Append("wait 0.5\nscreen\n");
-        string output = Game(4, RichMana, deck).Run(input.ToString());
+        for (int i = 0; i < deck.Length; i++) input.Append("screen\n" + Cell(i, i, 4) + "wait 0.1\nscreen\n");
+        input.Append("wait 15\nscreen\n");
+        string output = Game(4, RichMana + MostMana, deck).Run(input.ToString());
 
-        Assert.Contains("MobDamageText", output);
+        for (int i = 0; i < deck.Length; i++)
+        {
+            string before = GameProcess.Screen(output, 2 * i), placed = GameProcess.Screen(output, 2 * i + 1);
+            int cost = int.Parse(Regex.Match(before, "Deck" + i + @"/myManaText: (\d+)").Groups[1].Value);
+            Assert.Contains("EnergyDurationText: -" + cost + "\n", placed);
+            Assert.InRange(Mana(before) - Mana(placed), cost - 2, cost);
+        }
+        Assert.Matches(@"RemainEnemyText: [0-8] / 9|SuccessCoinText", GameProcess.Screen(output, 2 * deck.Length));
     }
 
     [Fact]
@@ -129,7 +139,7 @@ public class StageTests
         Assert.Matches(@"HPFillText: [1-4] / 5", GameProcess.Screen(output, 0));
         string lost = GameProcess.Screen(output, 1);
         Assert.Contains("[text] Canvas/Result/FailedPanel/FailedBigBackground/FailedStageText: STAGE 1", lost);
-        Assert.Contains("[button] Canvas/Result/FailedPanel/FailedBigBackground/RetryButton", lost);
+        Assert.Contains("[button] Canvas/Result/FailedPanel/FailedBigBackground/FailedHomeButton", lost);
         Assert.DoesNotContain("SuccessPanel", lost);
         Assert.Equal("0", game.Pref("MyBestStage"));
         Assert.Equal("0", game.Pref("CurrentStageLevelIndex"));

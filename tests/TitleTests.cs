@@ -22,11 +22,11 @@ public class TitleTests
     {
         var game = new GameProcess();
         game.Save("GOLD=4321\nDIAMOND=7\nCurrentStageLevelIndex=2\nMyBestStage=2\n");
-        game.Run("wait 1.5\n");
+        string screen = GameProcess.Screen(game.Run("wait 3\nclick StartButton\nwait 4\nscreen\n"));
 
-        Assert.Equal("4321", game.Pref("GOLD"));
-        Assert.Equal("7", game.Pref("DIAMOND"));
-        Assert.Equal("2", game.Pref("CurrentStageLevelIndex"));
+        Assert.Contains("Title_GoldText: 4,321", screen);
+        Assert.Contains("Title_DiamondText: 7", screen);
+        Assert.Contains("StageText: STAGE 3", screen);
     }
 
     [Fact]
@@ -51,6 +51,7 @@ public class TitleTests
 
         Assert.DoesNotContain("CrossPromotion", output);
         Assert.DoesNotContain("NoADSButton", GameProcess.Screen(output));
+        Assert.Contains("[button] TitleManager/StartButton", GameProcess.Screen(output));
     }
 
     [Fact]

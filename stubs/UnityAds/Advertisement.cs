@@ -1,5 +1,5 @@
 // Stands in for Unity Ads (UnityEngine.Advertisements): a video plays nothing and finishes at once; the banner
-// keeps a shown/hidden state.
+// keeps a shown/hidden state and says when it changes.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -33,11 +33,13 @@ namespace UnityEngine.Advertisements
 
             public static void Show(string placementId)
             {
+                if (!isShown) Debug.Log("Advertisement: " + placementId + " shown");
                 isShown = true;
             }
 
             public static void Hide()
             {
+                if (isShown) Debug.Log("Advertisement: banner hidden");
                 isShown = false;
             }
         }

@@ -367,6 +367,7 @@ public class UIManager : MonoBehaviour
             Title_DiamondText.rectTransform.DOAnchorPosX(-20f, 0.7f).SetDelay(0.1f).SetEase(Ease.OutQuad);
             Title_GoldText.rectTransform.DOAnchorPosX(-50f, 1f).SetDelay(0.5f).SetEase(Ease.OutBack);
             SetTitleTutoObject(!(bool)DataManager.Instance.showedTutorial);
+            ShowedRateUsCount();
         }
     }
 
