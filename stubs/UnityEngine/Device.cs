@@ -96,7 +96,7 @@ namespace UnityEngine
             if (!t.gameObject.activeInHierarchy) return null;
             string cover = null;
             Image image = t.GetComponent<Image>();
-            if (after && image != null && image.enabled && image.rectTransform != null && Holds(image.rectTransform, point)) cover = path;
+            if (after && image != null && image.enabled && Holds(image.rectTransform, point)) cover = path;
             foreach (Transform child in t.children) cover = Cover(child, path + "/" + child.name, target, point, ref after) ?? cover;
             return cover;
         }
