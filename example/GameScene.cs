@@ -271,6 +271,8 @@ static partial class GameScene
         Build.Button(Build.Rect("CloseButton", ui.Title_InfoBox, 400, 500), () => ui.SetInfoPanel(false));
         info.itemGrids = new Transform[20];
         for (int i = 0; i < info.itemGrids.Length; i++) info.itemGrids[i] = Build.Rect("ItemGrid" + i, ui.Title_InfoBox, 0, 200);
+        // the skill row holds its texts, so that hiding it hides them
+        Build.Fill(info, info.SkillCoulmn = Build.Rect("SkillCoulmn", ui.Title_InfoBox, 0, -300), "SkillDamage");
         Build.Fill(info, ui.Title_InfoBox);
     }
 

@@ -489,7 +489,7 @@ public class StageManager : MonoBehaviour {
 
   void Shuffle (Vector2[] a) {
     for (int i = a.Length - 1; i > 0; i--) {
-      int rnd = UnityEngine.Random.Range (0, i);
+      int rnd = UnityEngine.Random.Range (0, i + 1);
       Vector2 temp = a [i];
 
       a [i] = a [rnd];

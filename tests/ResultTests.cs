@@ -15,7 +15,7 @@ public class ResultTests
     {
         var game = StageTests.Game(0, MIXED_TOWER_TYPE.LINE_NORMAL);
         string output = game.Run(ClearStageOne() + "screen\nclick SuccessADSButton\nscreen\nclick AchievementButton\nclick LeaderBoardButton\n"
-            + "click SuccessHomeButton\nwait 2\nclick TitleButton\nwait 4\n");
+            + "click SuccessHomeButton\nwait 2\nclick TitleButton\nwait 4\nclick StartButton\nwait 4\n" + Defeat + "screen\n");
         string result = GameProcess.Screen(output, 0), rewarded = GameProcess.Screen(output, 1);
         int offer = int.Parse(Regex.Match(result, @"SuccessADSCoinText: GET  ([\d,]+)").Groups[1].Value.Replace(",", ""));
 
@@ -33,6 +33,9 @@ public class ResultTests
         Assert.Contains("> click AchievementButton\nGame services: achievements shown\n", output);
         Assert.Contains("> click LeaderBoardButton\nGame services: leaderboard leaderboard shown\n", output);
         Assert.Contains("> click TitleButton\n> wait 4\nScene: Title\n", output);
+        // the game scene loaded again plays with none of the first one's managers
+        Assert.Contains("FailedStageText: STAGE 2", GameProcess.Screen(output, 2));
+        Assert.DoesNotContain("Coroutine couldn't be started", output);
     }
 
     [Fact]

@@ -1,3 +1,5 @@
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Rules the jobs rest on that need no scene.
@@ -19,5 +21,20 @@ public class RuleTests
         Assert.Equal(0, DataManager.returnInvideIndex(9, 10));
         Assert.Equal(1, DataManager.returnInvideIndex(10, 10));
         Assert.Equal(2, DataManager.returnInvideIndex(29, 10));
+    }
+
+    [Fact]
+    public void InappButton_ShowsTheSelectSpriteOnlyWhileSelected()
+    {
+        var button = new GameObject("PackagesButton", typeof(RectTransform)).AddComponent<Image>().gameObject.AddComponent<InappButton>();
+        button.OnSelectSprite = new Sprite("OnSelect");
+        button.OnDeSelectSprite = new Sprite("OnDeSelect");
+
+        button.isSelected = true;
+        button.DochangeMySelectImage();
+        Assert.Same(button.OnSelectSprite, button.myImage.sprite);
+        button.isSelected = false;
+        button.DochangeMySelectImage();
+        Assert.Same(button.OnDeSelectSprite, button.myImage.sprite);
     }
 }

@@ -78,10 +78,12 @@ public class StageTests
     public void Towers_ShootAndHitMonstersThatDieForGold()
     {
         string output = Game(4, RichMana, MIXED_TOWER_TYPE.LINE_LASERDOT, MIXED_TOWER_TYPE.CLOSE_1X10, MIXED_TOWER_TYPE.BUFF_DAMAGE, MIXED_TOWER_TYPE.LINE_NORMAL)
-            .Run(ToStage + "wait 3.5\n" + Cell(2, 6, 0) + Cell(0, 1, 0) + Cell(1, 2, 0) + "wait 1\nscreen\nwait 0.3\nscreen\n"
+            .Run(ToStage + "wait 3.5\n" + Cell(2, 6, 2) + Cell(0, 1, 0) + Cell(1, 2, 0) + "wait 1\nscreen\nwait 0.3\nscreen\n"
                 + Cell(3, 5, 4) + "wait 2\nscreen\nwait 0.5\nscreen\nwait 2\nscreen\n");
 
-        Assert.Matches(@"MobDamageText\d: -2\.2\n", output);
+        // the damage buff at (6, 2) doubles the turret at (5, 4) only
+        Assert.Matches(@"MobDamageText\d: -1\.1\n", output);
+        Assert.DoesNotMatch(@"MobDamageText\d: -2\.2\n", output);
         Assert.Matches(@"MobDamageText\d: -3\n", output);
         Assert.Matches(@"MobDamageText\d: -2\n", output);
         string last = GameProcess.Screen(output, 4);
@@ -143,6 +145,16 @@ public class StageTests
         Assert.DoesNotContain("SuccessPanel", lost);
         Assert.Equal("0", game.Pref("MyBestStage"));
         Assert.Equal("0", game.Pref("CurrentStageLevelIndex"));
+    }
+
+    [Fact]
+    public void Gauges_ShowTheCastleAsUpgradedBetweenStages()
+    {
+        string output = Game(0, "GOLD=1000\n", MIXED_TOWER_TYPE.LINE_NORMAL).Run(ToStage + "wait 3.5\nclick PauseButton\nclick HomeButton\nwait 5\n"
+            + "click FailedHomeButton\nwait 2\nclick CastleTab\nwait 1\nclick HP/directUpgradeButton\nclick MANA_MAX/directUpgradeButton\nclick Lobby/StartButton\nwait 3.5\nscreen\n");
+
+        Assert.Contains("HPFillText: 6 / 6\n", GameProcess.Screen(output));
+        Assert.Matches(@"EnergyFillText: \d+ / 101\n", GameProcess.Screen(output));
     }
 
     [Fact]

@@ -10,10 +10,10 @@ namespace DG.Tweening
     {
         static readonly System.Random random = new System.Random(1);
 
-        // Kills the tweens whose target is this object, without OnComplete.
-        public static int DOKill(this Component target)
+        // Kills the tweens whose target is this object; with complete, each first takes its end value and calls OnComplete.
+        public static int DOKill(this Component target, bool complete = false)
         {
-            return TweenManager.Kill(target);
+            return TweenManager.Kill(target, complete);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

@@ -49,15 +49,23 @@ namespace DG.Tweening
             return tween.killed;
         }
 
-        internal static int Kill(UnityEngine.Object target)
+        internal static int Kill(UnityEngine.Object target, bool complete)
         {
             int killed = 0;
-            foreach (Tween tween in tweens)
+            foreach (Tween tween in tweens.ToArray())
             {
                 if (!tween.killed && ReferenceEquals(tween.target, target))
                 {
                     tween.killed = true;
                     killed++;
+                    if (complete)
+                    {
+                        tween.Apply(1f);
+                        if (tween.onComplete != null)
+                        {
+                            tween.onComplete();
+                        }
+                    }
                 }
             }
             return killed;

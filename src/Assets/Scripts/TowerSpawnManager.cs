@@ -18,6 +18,11 @@ public class TowerSpawnManager : MonoBehaviour
         GameManager.OnDelayFinishDelayStarted += OnDelayFinishDelayStart;
     }
 
+    void OnDisable()
+    {
+        GameManager.OnDelayFinishDelayStarted -= OnDelayFinishDelayStart;
+    }
+
     void Update()
     {
         if (GameManager.GameStarted)

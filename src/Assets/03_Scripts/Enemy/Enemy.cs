@@ -120,6 +120,9 @@ public class Enemy : LivingEntity {
         myTransform.localScale = Vector2.one;
         isAnimating = false;
         isAlive = false;
+        if (colledBlackholeObj != null)
+            colledBlackholeObj.OnBlackholeRealease -= OnBlackholeRealease;
+        colledBlackholeObj = null;
 
         UIManager.Instance.SetEnemyText();
     }
@@ -139,7 +142,7 @@ public class Enemy : LivingEntity {
 
         currentDamage     = MonsterSpecialType == Monster_Special_Type.DAMAGE ? _damage * 2      : _damage;
         currentSpeed      = MonsterSpecialType == Monster_Special_Type.SPEED ? _speed * specialPow  : _speed;
-        currentAttackSpeed = MonsterSpecialType == Monster_Special_Type.ATTACKSPD ? Mathf.Round( _atkSpeed * specialPow) : _atkSpeed;
+        currentAttackSpeed = MonsterSpecialType == Monster_Special_Type.ATTACKSPD ? _atkSpeed / specialPow : _atkSpeed;
     }
     /// <summary>
     /// Just Speed Control
@@ -202,6 +205,7 @@ public class Enemy : LivingEntity {
                 freezeImage = myTransform.FindChild("FreezeImage");
             }
             freezeImage.gameObject.SetActive(false);
+            isFreezing = false;
             SetMonsterStats(myLevel);
         }
         myLineX = Mathf.RoundToInt(myTransform.position.x);
@@ -252,7 +256,8 @@ public class Enemy : LivingEntity {
         myTransform.DOScale(Vector3.one, 1).SetEase(Ease.OutBack).OnComplete(() =>
         {
             isAnimating = false;
-            CurrentMovementStats = isBoss ? Enemy_Movement_Flow.BOSS : Enemy_Movement_Flow.WALKING;
+            if (CurrentMovementStats == Enemy_Movement_Flow.IDLE)
+                CurrentMovementStats = isBoss ? Enemy_Movement_Flow.BOSS : Enemy_Movement_Flow.WALKING;
         });
     }
 
@@ -292,7 +297,7 @@ public class Enemy : LivingEntity {
                 nuckBackValue = type.skillValue;
                 if (!isBoss && !isFreezing)
                 {
-                    myTransform.DOKill();
+                    myTransform.DOKill(isAnimating);
                     myTransform.DOMoveY(myTransform.position.y + nuckBackValue, 10).SetSpeedBased().SetEase(Ease.OutSine);
                 }
                 break;
@@ -328,7 +333,7 @@ public class Enemy : LivingEntity {
             return;
         
            lastedHittedDamageType = DamageType.NUCKBACK;
-            myTransform.DOKill();
+            myTransform.DOKill(isAnimating);
             myTransform.DOMoveY(myTransform.position.y + offset, 7).SetSpeedBased().SetEase(Ease.OutSine);
     }
 
@@ -339,6 +344,7 @@ public class Enemy : LivingEntity {
     public void InstanceDamage(float damage)
     {
         base.TakeDamage(damage);
+        SetMyHPText();
     }
 
 

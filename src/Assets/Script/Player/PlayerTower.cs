@@ -115,7 +115,7 @@ public class PlayerTower : MonoBehaviour
         }
         else if (myTowerType == TowerType.SPRINKLER)
         {
-            ShootCount = 13;
+            ShootCount = 12;
             this.CashingRot = new Quaternion[ShootCount];
 
             for (int i = 0; i < this.CashingRot.Length; i++)
@@ -309,6 +309,7 @@ public class PlayerTower : MonoBehaviour
         if (currentLifeTime <= 0)
         {
             AnimatingOnDespawn();
+            return;
         }
 
         if (myTowerType == TowerType.WALL) return;
@@ -512,7 +513,7 @@ public class PlayerTower : MonoBehaviour
     
     private void DefaultShoot(Quaternion ShootRot)
     {        
-        float _DamageResult = (GameManager.DamageTowerEnable) ? (Damage * 2) : (Damage);
+        float _DamageResult = (attachedDoubleDamage) ? (Damage * 2) : (Damage);
 
         if (myMissile.myType == BulletType.LIGHTNING)
         {
@@ -564,6 +565,8 @@ public class PlayerTower : MonoBehaviour
 
     private void SetTurretLooking()
     {
+        if (targetEnemy == null) return;
+
         Vector3 relative = targetEnemy.myTransform.position - myTransform.position;
         float tagAngle = Mathf.Atan2(relative.y, relative.x) * Mathf.Rad2Deg;
         TurretHead.rotation = Quaternion.AngleAxis(tagAngle - 90, Vector3.forward);

@@ -240,18 +240,12 @@ public class Player_Deck : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
             return;
         }
 
-        if (!this.canUse || !this.HasEquiped || !GameManager.GameStarted)
+        if (currentGrid != null && this.canUse && this.HasEquiped && GameManager.GameStarted)
         {
-            return;
-        }
-
-        if (currentGrid != null && this.canUse)
-        {
-            StageManager.Instance.CURRENT_MANA -= (float) this.ManaUse;
-            UIManager.Instance.DurationEnergyText(this.ManaUse);
-
             if (!currentGrid.isEquibed)
             {
+                StageManager.Instance.CURRENT_MANA -= (float) this.ManaUse;
+                UIManager.Instance.DurationEnergyText(this.ManaUse);
                 currentGrid.EquipTower(myTowerType);
                 UIManager.Instance.SetIngameTutoObject(0, false);
 

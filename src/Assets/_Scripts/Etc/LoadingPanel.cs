@@ -43,6 +43,7 @@ public class LoadingPanel:MonoBehaviour {
         animationComplete = false;
         BackGroundImage = GetComponent<Image>();
         BackGroundImage.color = DisableColor;
+        OnLoadingFinished -= receiveAction;
         receiveAction = null;
 
 

@@ -21,7 +21,7 @@ public class InappButton : MonoBehaviour , IPointerDownHandler
     }
     public void DochangeMySelectImage()
     {
-        myImage.sprite = isSelected ? OnDeSelectSprite : OnSelectSprite;
+        myImage.sprite = isSelected ? OnSelectSprite : OnDeSelectSprite;
         myImage.SetNativeSize();
     }
 }

@@ -132,6 +132,7 @@ public class TitleInformationPanel : MonoBehaviour
             CostText.text = "MAX";
             DamageTextCurrent.text = "MAX";
             DamageTextNext.text = "MAX";
+            SkillCoulmn.gameObject.SetActive(false);
             return;
         }
 

@@ -247,6 +247,7 @@ public class UIManager : MonoBehaviour
         ResetSkillTap();
 
         StageManager.Instance.ChargingMana();
+        EnergyGageCoroutine = StartCheckGage();
         StartCoroutine(EnergyGageCoroutine);
     }
 

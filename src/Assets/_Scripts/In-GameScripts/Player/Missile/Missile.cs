@@ -259,7 +259,7 @@ public class Missile : MonoBehaviour
                 savedSkillsPositions[i] = centerEnemy.ReturnMyVector3();
                 savedEnemyList.Add(centerEnemy);
             }
-            FindAndAddCloseEnemy(i, centerEnemy);
+            FindAndAddCloseEnemy(i, ref centerEnemy);
         }
 
         //스킬 전달 ->Damage
@@ -319,11 +319,15 @@ public class Missile : MonoBehaviour
         SetDie(0.1f);
     }
 
-    private void FindAndAddCloseEnemy(int index, Enemy centerEnemy)
+    private void FindAndAddCloseEnemy(int index, ref Enemy centerEnemy)
     {
-        centerEnemy = GetClosestEnemy(centerEnemy.myTransform, StageManager.enemyList);
+        Enemy closest = GetClosestEnemy(centerEnemy.myTransform, StageManager.enemyList);
+        if (closest != null)
+        {
+            centerEnemy = closest;
+            savedEnemyList.Add(centerEnemy);
+        }
         savedSkillsPositions[index] = centerEnemy.ReturnMyVector3();
-        savedEnemyList.Add(centerEnemy);
     }
 
     private Enemy GetClosestEnemy(Transform centerTransform, List<Enemy> enemies)
