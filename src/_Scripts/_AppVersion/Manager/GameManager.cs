@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviour {
 				
 			}
 		} else{
-			//ì²« êµ¬ë§¤
+			//첫 구매
 			i = firstPurchaseCost;
 			
 			
