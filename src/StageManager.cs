@@ -119,7 +119,7 @@ public class StageManager : MonoBehaviour {
     UIManager.Instance.loadingPanel.SetLoading (OnTitleLoadedEnd);
   }
 
-  int SortByYPos(Player_Deck c1, Player_Deck c2) {
+  int SortByManaUse(Player_Deck c1, Player_Deck c2) {
     if (c1.ManaUse > c2.ManaUse) return 1;
     if (c1.ManaUse < c2.ManaUse) return -1;
     return 0;

@@ -122,7 +122,7 @@ public class InventoryManager : MonoBehaviour {
 		for(int i=0; i < deckList.Length; i++){
 			
 			if(deckList[i].isEquiped){
-				deckList[i].ReceivevValues();
+				deckList[i].ReceiveValues();
 			}
 			
 		}

@@ -205,10 +205,10 @@ public void Skill_AllFreeze(){
 			
 			Transform _missile = EZ_PoolManager.Spawn(suicideMissiles,pos, Quaternion.identity);
 
-			Missile mslile = _missile.GetComponent<Missile>();
+			Missile missile = _missile.GetComponent<Missile>();
 			
 			
-			mslile.ShootDefault(10,15.0f, 10.0f);
+			missile.ShootDefault(10,15.0f, 10.0f);
 		}
 	}
 

@@ -549,12 +549,12 @@ public class PlayerTower : MonoBehaviour
 
     private void TargetingEnemy(List<Enemy> myList)
     {
-        List<Enemy> monsterCount = StageManager.enemyList;
+        List<Enemy> monsters = StageManager.enemyList;
 
-        if (monsterCount.Count > 0)
+        if (monsters.Count > 0)
         {
-            monsterCount.Sort(CompareClass);
-            targetEnemy = monsterCount[0];
+            monsters.Sort(CompareClass);
+            targetEnemy = monsters[0];
         }
         else
         {

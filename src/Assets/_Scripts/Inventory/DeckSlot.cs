@@ -75,7 +75,7 @@ public class DeckSlot : MonoBehaviour , IPointerDownHandler
     }
     private void SetUnEquip()
     {
-        currentItem.OnEquipUpgradeEvent -= ReceivevValues;
+        currentItem.OnEquipUpgradeEvent -= ReceiveValues;
         isEquiped = false;
         currentItem.SetEquip(false);
         currentItem = null;
@@ -136,7 +136,7 @@ public class DeckSlot : MonoBehaviour , IPointerDownHandler
         // 머리 설정 
         if (item.myItemType == InventoryItemType.TURRET)
         {
-            ReceivevValues();
+            ReceiveValues();
             DragSlotTurretHead.enabled = true;
             DragSlotTurretBody.enabled = true;
             InventoryManager.Instance.SetBodyAndTurret(ref DragSlotTurretBody, ref DragSlotTurretHead, currentMixedTower);
@@ -145,12 +145,12 @@ public class DeckSlot : MonoBehaviour , IPointerDownHandler
         {
             Debug.Log("WHAT THE FUCKING THIS ITEM TYPE");
         }
-        currentItem.OnEquipUpgradeEvent += ReceivevValues;
+        currentItem.OnEquipUpgradeEvent += ReceiveValues;
 
         
         isEquiped = true;
     }
-    public void ReceivevValues()
+    public void ReceiveValues()
     {
         DataManager.Instance.PlayerDeckStats[myIndex].MixedTowerType = currentItem.mixedTowerType;
         DataManager.Instance.PlayerDeckStats[myIndex].towerType = currentEquipTower;
