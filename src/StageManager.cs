@@ -183,11 +183,11 @@ public class StageManager : MonoBehaviour {
   }
 
   public void ChargingMana () {
-    MAX_MANA = 99 + (int)DataManager.Instance.UpgradeItemsList[3];
-    CURRENT_MANA = 29 + (int)DataManager.Instance.UpgradeItemsList[2];
+    MAX_MANA = Enums.DEFAULT_MANA + (int)DataManager.Instance.UpgradeItemsList[Enums.MANA_MAX_INDEX];
+    CURRENT_MANA = Enums.DEFAULT_START_MANA + (int)DataManager.Instance.UpgradeItemsList[Enums.MANA_START_INDEX];
     if (CURRENT_MANA > MAX_MANA) CURRENT_MANA = MAX_MANA;
 
-    MAX_HP = 4 + (int)DataManager.Instance.UpgradeItemsList[0];
+    MAX_HP = Enums.DEFAULT_HP + (int)DataManager.Instance.UpgradeItemsList[Enums.HP_INDEX];
     CURRENT_HP = MAX_HP;
   }
 
@@ -330,8 +330,8 @@ public class StageManager : MonoBehaviour {
 
     DataManager.Instance.StartGold = DataManager.GOLD;
 
-    int index = (int)DataManager.Instance.UpgradeItemsList[1];
-    currentManaRecovery = 2.9f + DataManager.Instance.returnManaRecovery(index);
+    int index = (int)DataManager.Instance.UpgradeItemsList[Enums.MANA_RECOVERY_INDEX];
+    currentManaRecovery = Enums.DEFAULT_MANA_RECOVERY + DataManager.Instance.returnManaRecovery(index);
 
     Player_Deck.itemBeingDragged = null;
     GameManager.GameStarted = true;
@@ -412,7 +412,7 @@ public class StageManager : MonoBehaviour {
     if (haveToSpawn < 5) haveToSpawn = 5;
     int coinType = haveToSpawn;
 
-    DataManager.Instance.mobSpawnDataBox.CurrentMaxYPosition = 13;
+    DataManager.Instance.mobSpawnDataBox.CurrentMaxYPosition = Enums.DefaultSpawnYPosition;
 
     int invideIndex = DataManager.returnInvideIndex(level, 10);
     Enemy objTarget = null;

@@ -132,10 +132,10 @@ public class InventoryManager : MonoBehaviour {
 
 	public void ChangeDiamondsToGold(){
 		
-		if(DataManager.DIAMOND >= 5){
+		if(DataManager.DIAMOND >= Enums.GoldGiveDiaCost){
 
-			DataManager.DIAMOND = DataManager.DIAMOND - 5;
-			DataManager.GOLD = DataManager.GOLD + 10000;
+			DataManager.DIAMOND = DataManager.DIAMOND - Enums.GoldGiveDiaCost;
+			DataManager.GOLD = DataManager.GOLD + Enums.GoldGive;
 
 			ObscuredPrefs.SetInt("GOLD",DataManager.GOLD);
 			ObscuredPrefs.SetInt("DIAMOND",DataManager.DIAMOND);

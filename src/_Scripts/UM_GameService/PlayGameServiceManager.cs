@@ -30,7 +30,7 @@ public class PlayGameServiceManager : MonoBehaviour {
 
 		if (!sub) {
 			sub = true;
-			Singleton<UM_GameServiceManager> .Instance.SubmitScore ("leaderboard",DataManager.MyBestStage,0);
+			Singleton<UM_GameServiceManager> .Instance.SubmitScore (Enums.leaderboard,DataManager.MyBestStage,0);
 		}
 	}
 
@@ -49,34 +49,34 @@ public class PlayGameServiceManager : MonoBehaviour {
 		switch (lev) {
 
 		case 10:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage10");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_10);		
 			break;
 		case 20:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage20");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_20);		
 			break;
 		case 30:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage30");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_30);		
 			break;
 		case 40:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage40");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_40);		
 			break;
 		case 50:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage50");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_50);		
 			break;
 		case 60:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage60");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_60);		
 			break;
 		case 70:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage70");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_70);		
 			break;
 		case 80:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage80");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_80);		
 			break;
 		case 90:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage90");		
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_90);		
 			break;
 		case 100:
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement ("clearstage100");				
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement (Enums.achive_stage_100);				
 			break;
 
 

@@ -214,7 +214,7 @@ public class Enemy : LivingEntity {
         SetMyHPText();
 
         CurrentMovementStats = Enemy_Movement_Flow.IDLE;
-        myBody.sortingLayerName = "Enemy";
+        myBody.sortingLayerName = Enums.LAYER_ENEMY_SORTING_LAYER_NAME;
         myTransform.localScale = Vector3.one;
 
         if (myCollider == null)
@@ -676,9 +676,9 @@ public class Enemy : LivingEntity {
 
         int collider_layer = coll.gameObject.layer;
 
-        if (collider_layer.Equals(15))
+        if (collider_layer.Equals(Enums.LAYER_ENDLINE))
             SetCastleHitMode();
-        else if (collider_layer.Equals(17))
+        else if (collider_layer.Equals(Enums.LAYER_PLAYERMISSILE))
         {
             Missile bullet = coll.GetComponent<Missile>();
 
@@ -705,7 +705,7 @@ public class Enemy : LivingEntity {
 
         int collider_layer = coll.gameObject.layer;
 
-        if (collider_layer.Equals(9))
+        if (collider_layer.Equals(Enums.LAYER_PLAYERTOWER))
         {
             if (CurrentMovementStats == Enemy_Movement_Flow.BLACKHOLE || isFreezing)
                 return;
@@ -717,7 +717,7 @@ public class Enemy : LivingEntity {
                 DoAttackAnimation(Tower);
             }
         }
-        else if(collider_layer.Equals(16))
+        else if(collider_layer.Equals(Enums.LAYER_BLACKHOLE))
         {
             if (isBoss)
                 return;

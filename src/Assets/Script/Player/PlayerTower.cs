@@ -386,7 +386,7 @@ public class PlayerTower : MonoBehaviour
 
         currentCoolTime = 0;
 
-        if ((int)myTowerType == 0)
+        if (myTowerType == TowerType.LINE)
         {
             DefaultShoot(Quaternion.identity);
         }

@@ -253,22 +253,22 @@ public class InventoryTurretItem : MonoBehaviour
         {
             if(myItemType == InventoryItemType.HP)
             {
-                SetDamageText(string.Format("{0}", (4 + (int)DataManager.Instance.UpgradeItemsList[0])));
+                SetDamageText(string.Format("{0}", (Enums.DEFAULT_HP + (int)DataManager.Instance.UpgradeItemsList[Enums.HP_INDEX])));
 
             }
             else if (myItemType == InventoryItemType.MANA_RECOVERY)
             {
-                float temp = 2.9f + DataManager.Instance.returnManaRecovery((int)DataManager.Instance.UpgradeItemsList[1]);
+                float temp = Enums.DEFAULT_MANA_RECOVERY + DataManager.Instance.returnManaRecovery((int)DataManager.Instance.UpgradeItemsList[Enums.MANA_RECOVERY_INDEX]);
                 SetDamageText(string.Format("{0}", temp));
             }
             else if (myItemType == InventoryItemType.MANA_START)
             {
-                float temp = 29 + (int)DataManager.Instance.UpgradeItemsList[2];
+                float temp = Enums.DEFAULT_START_MANA + (int)DataManager.Instance.UpgradeItemsList[Enums.MANA_START_INDEX];
                 SetDamageText(string.Format("{0}", temp));
             }
             else if (myItemType == InventoryItemType.MANA_MAX)
             {
-                float temp = 99 + (int)DataManager.Instance.UpgradeItemsList[3];
+                float temp = Enums.DEFAULT_MANA + (int)DataManager.Instance.UpgradeItemsList[Enums.MANA_MAX_INDEX];
                 SetDamageText(string.Format("{0}", temp));
             }
             else
@@ -371,13 +371,13 @@ public class InventoryTurretItem : MonoBehaviour
         {
             // 샵 아이템 들 
             case InventoryItemType.HP:
-                return 0;
+                return Enums.HP_INDEX;
             case InventoryItemType.MANA_MAX:
-                return 3;
+                return Enums.MANA_MAX_INDEX;
             case InventoryItemType.MANA_RECOVERY:
-                return 1;
+                return Enums.MANA_RECOVERY_INDEX;
             case InventoryItemType.MANA_START:
-                return 2;
+                return Enums.MANA_START_INDEX;
             // 타워 슬롯 
             default :
             return 4 + (int)mixedTowerType;

@@ -996,7 +996,7 @@ public class UIManager : MonoBehaviour
     public void ShowLeaderBoard()
     {
         SoundManager.Instance.OnButtonClicked();
-        UM_GameServiceManager.Instance.ShowLeaderBoardUI("leaderboard");
+        UM_GameServiceManager.Instance.ShowLeaderBoardUI(Enums.leaderboard);
     }
 
     public void ShowAchivement()
