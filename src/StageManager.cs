@@ -96,7 +96,7 @@ public class StageManager : MonoBehaviour {
   }
 
   void Start () {
-    BossMobSpawnPosition = (Vector2)Camera.main.ViewportToWorldPoint(new Vector2 (0.5f, 1f));
+    BossMobSpawnPosition = Camera.main.ViewportToWorldPoint(new Vector2 (0.5f, 1f));
   }
 
   public void StartGame () {
@@ -431,8 +431,8 @@ public class StageManager : MonoBehaviour {
     int spawnedMob = 0;
     int r = targetArray.Length;
 
-    int normalMobsCount = Mathf.RoundToInt ((float)r * normalMobPow);
-    int SpecialMobsCount = (int)r - normalMobsCount;
+    int normalMobsCount = Mathf.RoundToInt (r * normalMobPow);
+    int SpecialMobsCount = r - normalMobsCount;
 
     Shuffle (targetArray);
 
@@ -461,8 +461,8 @@ public class StageManager : MonoBehaviour {
 
       int r2 = targetArray2.Length;
 
-      int normalMobsCount2 = Mathf.RoundToInt((float)r2 * normalMobPow);
-      int SpecialMobsCount2 = (int)r2 - normalMobsCount2;
+      int normalMobsCount2 = Mathf.RoundToInt(r2 * normalMobPow);
+      int SpecialMobsCount2 = r2 - normalMobsCount2;
 
       Shuffle(targetArray2);
 

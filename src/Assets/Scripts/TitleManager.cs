@@ -70,11 +70,10 @@ public class TitleManager : MonoBehaviour
         int RandomNumber = Random.Range(0, SpeechBubbles.Length);
         for (int i = 0; i < SpeechBubbles.Length; ++i)
         {
-            int CurrentNumber = i;
-            if (CurrentNumber == RandomNumber)
+            if (i == RandomNumber)
                 SpeechBubbles[RandomNumber].gameObject.SetActive(true);
             else
-                SpeechBubbles[CurrentNumber].gameObject.SetActive(false);
+                SpeechBubbles[i].gameObject.SetActive(false);
         }
              
     }

@@ -177,16 +177,10 @@ public class InventoryManager : MonoBehaviour {
 
 	public void SetBodyAndTurret(ref Image body, ref Image turret, MIXED_TOWER_TYPE type){
 
-		Sprite s1 = null;
-		Sprite s2 = null;
-
 		int index = (int)type;
 
-			s1 = turretBodySprites[index];
-			s2 = turretHeadSprites[index];
-	
-		body.sprite = s1;
-		turret.sprite = s2;
+		body.sprite = turretBodySprites[index];
+		turret.sprite = turretHeadSprites[index];
 
 		body.SetNativeSize();
 		turret.SetNativeSize();
@@ -239,7 +233,7 @@ public class InventoryManager : MonoBehaviour {
 			CursorObject.gameObject.SetActive(true);
 		}
 
-		Vector2 vec = (Vector2)UICamera.ScreenToViewportPoint(pos);
+		Vector2 vec = UICamera.ScreenToViewportPoint(pos);
 
 		Vector2 p1 = new Vector2(vec.x*UIManager.canvasWidth, vec.y* UIManager.canvasHeight);
 

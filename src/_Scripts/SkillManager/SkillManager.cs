@@ -93,7 +93,7 @@ public class SkillManager : MonoBehaviour {
 		
 		if(currentSkillDelay > 0){
 			
-			currentSkillDelay -= Time.deltaTime* 1.0f;
+			currentSkillDelay -= Time.deltaTime;
 			
 			CountText.text = string.Format("{0}",currentSkillDelay.ToString("N1"));
 			

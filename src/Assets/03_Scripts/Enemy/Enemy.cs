@@ -573,7 +573,7 @@ public class Enemy : LivingEntity {
             attackAble = currentAttackCooltime >= currentAttackSpeed ? true : false;
 
             if (!attackAble)
-                currentAttackCooltime += Time.deltaTime * 1;
+                currentAttackCooltime += Time.deltaTime;
             else
             {
                 if (isBoss)
@@ -593,7 +593,7 @@ public class Enemy : LivingEntity {
                     if (bossStartMove)
                     {
                         if (currentSpawnCooltime <= MAXSpawnCooltime)
-                            currentSpawnCooltime += Time.deltaTime * 1;
+                            currentSpawnCooltime += Time.deltaTime;
                         else
                         {
                             BossSpawn();
@@ -639,14 +639,14 @@ public class Enemy : LivingEntity {
             else if (CurrentMovementStats == Enemy_Movement_Flow.FREEZING)
             {
                 if (currentFreezeTime < freezeTimeMax)
-                { currentFreezeTime += Time.deltaTime * 1; }
+                { currentFreezeTime += Time.deltaTime; }
                 else
                 { SetFreeze(false); }
             }
             else if (CurrentMovementStats == Enemy_Movement_Flow.BLACKHOLE)
             {
                //For blackhole
-                myTransform.transform.position = Vector2.Lerp(myTransform.position, colledBlackholeObj.transform.position, Time.deltaTime * 7);
+                myTransform.position = Vector2.Lerp(myTransform.position, colledBlackholeObj.transform.position, Time.deltaTime * 7);
 
 
             }

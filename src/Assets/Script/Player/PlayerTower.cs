@@ -105,7 +105,7 @@ public class PlayerTower : MonoBehaviour
             float dis = 10.0f;
             ShootCount = 3;
             this.CashingRot = new Quaternion[ShootCount];
-            float start = -dis * Mathf.RoundToInt((float)ShootCount / 2.5f);
+            float start = -dis * Mathf.RoundToInt(ShootCount / 2.5f);
 
             for (int i = 0; i < this.CashingRot.Length; i++)
             {
@@ -305,7 +305,7 @@ public class PlayerTower : MonoBehaviour
 		
         if (isAnimating) return;
         
-        currentLifeTime -= Time.deltaTime*1;
+        currentLifeTime -= Time.deltaTime;
         if (currentLifeTime <= 0)
         {
             AnimatingOnDespawn();
@@ -542,9 +542,7 @@ public class PlayerTower : MonoBehaviour
 
     private Missile returnMissile(Quaternion ShootRot)
     {
-        Transform missileObj = EZ_PoolManager.Spawn(this.myMissile.transform, myTransform.position, ShootRot);
-        Missile currentMissile = missileObj.GetComponent<Missile>();
-        return currentMissile;
+        return EZ_PoolManager.Spawn(this.myMissile.transform, myTransform.position, ShootRot).GetComponent<Missile>();
     }
 
     private void TargetingEnemy(List<Enemy> myList)

@@ -113,8 +113,7 @@ public class Player_Deck : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
         HasEquiped = mydata.isEquiped;
 
-        int realMana = (HasEquiped) ? (towerDatas.currentStats.ManaUse) : 99999;
-        this.ManaUse = realMana;
+        this.ManaUse = (HasEquiped) ? (towerDatas.currentStats.ManaUse) : 99999;
 
         this.manatextIcon.enabled = HasEquiped;
 
@@ -244,7 +243,7 @@ public class Player_Deck : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
         {
             if (!currentGrid.isEquibed)
             {
-                StageManager.Instance.CURRENT_MANA -= (float) this.ManaUse;
+                StageManager.Instance.CURRENT_MANA -= this.ManaUse;
                 UIManager.Instance.DurationEnergyText(this.ManaUse);
                 currentGrid.EquipTower(myTowerType);
                 UIManager.Instance.SetIngameTutoObject(0, false);

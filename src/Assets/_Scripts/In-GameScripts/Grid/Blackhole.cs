@@ -45,7 +45,7 @@ public class Blackhole : MonoBehaviour
 
         if (LifeTime > 0)
         {
-            LifeTime -= (Time.deltaTime * 1);
+            LifeTime -= Time.deltaTime;
         }
         else
             SetDead();

@@ -335,12 +335,11 @@ public class Missile : MonoBehaviour
         Enemy closest = null;
         float closestDistance = Mathf.Infinity;
 
-        Transform centertrans = centerTransform;
         foreach (Enemy enemy in enemies)
         {
             if ((!savedEnemyList.Contains(enemy)) && (enemy.isAlive))
             {
-                float distance = Vector2.Distance(enemy.ReturnMyVector(), centertrans.position);
+                float distance = Vector2.Distance(enemy.ReturnMyVector(), centerTransform.position);
                 if ((centerTransform != enemy.myTransform) && (distance < closestDistance))
                 {
                     closest = enemy;
